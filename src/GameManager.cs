@@ -575,8 +575,28 @@ public class GameManager : MonoBehaviour
 				}
 		}
 
+		/// <summary>
+		/// The landing preview: a copy of the current piece, with its colliders on, dropped the way
+		/// BlockDown drops the real piece. An earlier copy is destroyed first.
+		/// </summary>
 		public void CloneBlock ()
 		{
+				if (!currentBlock) {
+						return;
+				}
+				if (cloneBlock) {
+						Destroy (cloneBlock);
+				}
+				// The copy takes the colliders' state, so they are on while it is made and off again
+				// on the current piece, as they are wherever CloneBlock is called.
+				ControlTrigger (true);
+				cloneBlock = Instantiate (currentBlock) as GameObject;
+				ControlTrigger (false);
+				if (!cloneBlock.GetComponent<Rigidbody> ()) {
+						cloneBlock.AddComponent<Rigidbody> ();
+				}
+				cloneBlock.GetComponent<Rigidbody> ().isKinematic = false;
+				cloneBlock.GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 		}
 
 		/// <summary>
