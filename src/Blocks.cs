@@ -19,7 +19,28 @@ public class Blocks : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-		
+        // Only the current piece turns, and not while a piece is falling.
+        if (GameManager.instance.currentBlock != this.gameObject || GameManager.instance.isDown)
+            return;
+        if (Input.GetMouseButtonDown(0))
+            MousePos = Input.mousePosition;
+        if (Input.GetMouseButtonUp(0))
+        {
+            float dx = Input.mousePosition.x - MousePos.x;
+            float dy = Input.mousePosition.y - MousePos.y;
+            // A drag longer than a few pixels turns the piece a quarter turn (30 a frame for three
+            // frames): a mostly horizontal drag about y, a mostly vertical one about x.
+            if (Mathf.Abs(dx) < 20 && Mathf.Abs(dy) < 20)
+                return;
+            GameManager.instance.jiaoduX = 0;
+            GameManager.instance.jiaoduY = 0;
+            GameManager.instance.jiaoduZ = 0;
+            if (Mathf.Abs(dx) > Mathf.Abs(dy))
+                GameManager.instance.jiaoduY = dx > 0 ? 30 : -30;
+            else
+                GameManager.instance.jiaoduX = dy > 0 ? 30 : -30;
+            GameManager.instance.m_RotateControl = true;
+        }
 	}
 
     Vector3 GetWorldPos(Vector2 screenPos)
