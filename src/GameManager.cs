@@ -217,17 +217,10 @@ public class GameManager : MonoBehaviour
 					string[] tempNum2 = m_LvInfo.Split ('/');
 
 					if (tempNum1.Length < tempNum2.Length) {
-							// Start at the saved string's last entry and append the shipped
-							// entries from there on, so entries already saved stay in place.
-							for (int i = tempNum1.Length - 1; i < tempNum2.Length; i++) {
-									if (i != tempNum2.Length - 1) {
-											tempStr = tempStr + tempNum2 [i] + "/";				
-									} else if (i == tempNum1.Length - 1) {
-											tempStr = tempStr + "/" + tempNum2 [i]; 				
-									} else {
-											tempStr = tempStr + tempNum2 [i];					
-									}	
-					
+							// Every saved entry stays as it is; the shipped entries beyond them are
+							// appended, each after a '/'.
+							for (int i = tempNum1.Length; i < tempNum2.Length; i++) {
+									tempStr = tempStr + "/" + tempNum2 [i];
 							}
 							PlayerPrefs.SetString (name, tempStr);
 					}
@@ -324,11 +317,8 @@ public class GameManager : MonoBehaviour
 				int max2 = 9;
 				randomNum2 = Random.Range (min2, max2);
 	       
-				// The first roll only seeds preNum, so no adjustment happens against an empty
-				// previous value.
-				if (preNum == 0) {
-						preNum = randomNum;
-				}
+				// preNum and preNum2 hold the previous roll, 0 before the first, so the first roll
+				// is not adjusted.
 				// Avoid repeating the previous roll. A repeated 6 becomes 5, and any other repeat
 				// goes up by one (for example 3 becomes 4), so the result stays within 1..6.
 				if (preNum == 6 && randomNum == preNum) {
@@ -338,14 +328,13 @@ public class GameManager : MonoBehaviour
 						randomNum++;
 				}
        
-				if (preNum2 == 0) {
-						preNum2 = randomNum2;
-				}
-				if (preNum == randomNum2 && randomNum2 == 7) {
+				if (preNum2 == randomNum2 && randomNum2 == 7) {
 						randomNum2 = 8;
-				} else if (preNum == randomNum2 && randomNum2 == 8) {
+				} else if (preNum2 == randomNum2 && randomNum2 == 8) {
 						randomNum2 = 7;
 				}
+				preNum = randomNum;
+				preNum2 = randomNum2;
         
 				uiManager.ShowCubeList (randomNum2, randomNum);
 				// These delays are timed to the dice display started by ShowCubeList.
