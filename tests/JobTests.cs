@@ -141,12 +141,12 @@ public class JobTests : GameTest
     public void TurnPiece_DragTurnsAQuarterTurnWithSoundAndPreview()
     {
         Start();
-        Run("GuanQia", "ChoiceMode 1", "ChoiceLv 1", "StartGuanQia", "wait 0.5", "swipe 200 0", "wait 0.1");
+        Run("GuanQia", "ChoiceMode 1", "ChoiceLv 1", "StartGuanQia", "wait 0.1", "DownBlock", "wait 0.1", "swipe 200 0", "wait 0.1");
         Assert.Equal(new Vector3(0, 90, 0), game.currentBlock.transform.localEulerAngles);
         Assert.Equal(new Vector3(0, 90, 0), game.cloneBlock.transform.localEulerAngles);
-        Run("swipe 0 200", "wait 0.06");
-        Assert.Equal(new Vector3(90, 90, 0), game.currentBlock.transform.localEulerAngles);
         Assert.Equal("sound5", game.soundObj.GetComponent<AudioSource>().clip.name);
+        Run("swipe 0 200", "wait 0.1");
+        Assert.Equal(new Vector3(90, 90, 0), game.currentBlock.transform.localEulerAngles);
         Run("swipe 0 -200", "click", "wait 0.1");
         Assert.Equal(new Vector3(0, 90, 0), game.currentBlock.transform.localEulerAngles);
         Assert.Equal(new Vector3(0, 90, 0), game.cloneBlock.transform.localEulerAngles);
@@ -161,6 +161,8 @@ public class JobTests : GameTest
         Assert.Equal(new Vector3(0, 15, 0), piece.transform.position);
         Assert.Equal(new Vector3(0, 0, 0), preview.transform.position);
         Assert.Equal("piece1(Clone)(Clone)", preview.name);
+        Assert.True(preview.GetComponent<BoxCollider>().enabled);
+        Assert.False(piece.GetComponent<BoxCollider>().enabled);
         Run("DownBlock", "wait 0.1");
         Assert.True(preview == null);
         Assert.Equal(new Vector3(0, 0, 0), piece.transform.position);

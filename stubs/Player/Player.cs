@@ -114,6 +114,8 @@ public class Player
         }
         foreach (Component c in new Component[] { ui.m_leftBtn, ui.m_star2, ui.m_star3 })
             c.gameObject.AddComponent<Animator>();
+        foreach (Button button in ui.blockButtonList)
+            button.gameObject.AddComponent<BlockButton>();
 
         var pageLists = new[] { "m_pageList", "m_pageList1", "m_pageList2", "m_pageList3" };
         for (int s = 1; s <= 4; s++)
@@ -157,8 +159,6 @@ public class Player
             return go;
         if (type == typeof(Button))
             go.AddComponent<Image>();
-        if (name.StartsWith("blockButton"))
-            go.AddComponent<BlockButton>();
         return go.AddComponent(type);
     }
 
