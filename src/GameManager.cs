@@ -576,11 +576,12 @@ public class GameManager : MonoBehaviour
 				if (cloneBlock) {
 						Destroy (cloneBlock);
 				}
-				// The copy takes the colliders' state, so they are on while it is made and off again
-				// on the current piece, as they are wherever CloneBlock is called.
+				// The copy takes the colliders' state, so they are on while it is made, then as they
+				// were on the current piece.
+				bool collidersOn = currentBlock.GetComponent<BoxCollider> ().enabled;
 				ControlTrigger (true);
 				cloneBlock = Instantiate (currentBlock) as GameObject;
-				ControlTrigger (false);
+				ControlTrigger (collidersOn);
 				if (!cloneBlock.GetComponent<Rigidbody> ()) {
 						cloneBlock.AddComponent<Rigidbody> ();
 				}
