@@ -21,7 +21,7 @@ public class JobTests : GameTest
         {
             Console.SetOut(console);
         }
-        Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", "lvInfo2.txt")), Saved("lvInfo2"));
+        Assert.Equal(Player.LevelData("lvInfo2"), Saved("lvInfo2"));
         Assert.Equal(new[] { 20, 16, 16, 16 }, new[] { game.m_lvList1.Count, game.m_lvList2.Count, game.m_lvList3.Count, game.m_lvList4.Count });
         Assert.Equal("level 1-20", game.m_lvList1[19].name);
         Assert.Contains("[ad] banner", ads.ToString());

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -78,7 +76,7 @@ public class RuleTests : GameTest
         Start();
         for (int set = 1; set <= 4; set++)
         {
-            string[] levels = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", "lvText" + set + ".txt")).Split(';');
+            string[] levels = Player.LevelData("lvText" + set).Split(';');
             for (int lv = 0; lv < levels.Length; lv++)
             {
                 string[] parts = levels[lv].Split(':')[1].Split(',');

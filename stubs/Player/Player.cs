@@ -71,10 +71,9 @@ public class Player
         game.AllAudioClips = Enumerable.Range(0, 10).Select(k => new AudioClip("sound" + k)).ToArray();
         for (int s = 1; s <= 4; s++)
         {
-            string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", "lvText" + s + ".txt"));
-            typeof(GameManager).GetField("m_LvText" + s).SetValue(game, new TextAsset(text));
-            typeof(GameManager).GetField("m_LvInfo" + s).SetValue(game, new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", "lvInfo" + s + ".txt"))));
-            for (int k = 1; k <= text.Split(';').Length; k++)
+            typeof(GameManager).GetField("m_LvText" + s).SetValue(game, new TextAsset(LevelData("lvText" + s)));
+            typeof(GameManager).GetField("m_LvInfo" + s).SetValue(game, new TextAsset(LevelData("lvInfo" + s)));
+            for (int k = 1; k <= LevelData("lvText" + s).Split(';').Length; k++)
                 Resources.Add("lv" + s, Prefab("level " + s + "-" + k));
         }
 
@@ -134,6 +133,12 @@ public class Player
         }
         Engine.Load();
         Engine.Frame();
+    }
+
+    /// <summary>A level data file of src/Levels, shipped beside the game.</summary>
+    public static string LevelData(string name)
+    {
+        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", name + ".txt"));
     }
 
     static GameObject Prefab(string name, params Type[] components)
