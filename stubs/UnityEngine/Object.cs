@@ -127,12 +127,12 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Calls the named method on every script of this object.</summary>
-        public void SendMessage(string methodName)
+        /// <summary>Calls the named method on every script of this object, with the value where it takes one.</summary>
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in m_components.ToArray())
                 if (c is MonoBehaviour b)
-                    Engine.Call(b, methodName);
+                    Engine.Call(b, methodName, value);
         }
 
         void Attach(Component c)
