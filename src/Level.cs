@@ -83,19 +83,19 @@ public class Level : MonoBehaviour {
 
 		if(GameManager.instance.m_levelType == 1)
 		{
-			GetInfo (GameManager.instance.info1);
+			GetInfo (GameManager.instance.info1,1);
 		}
 		else if(GameManager.instance.m_levelType == 2)
 		{
-			GetInfo (GameManager.instance.info2);
+			GetInfo (GameManager.instance.info2,1);
 		}
 		else if(GameManager.instance.m_levelType == 3)
 		{
-			GetInfo (GameManager.instance.info3);
+			GetInfo (GameManager.instance.info3,1);
 		}
 		else if(GameManager.instance.m_levelType == 4)
 		{
-			GetInfo (GameManager.instance.info4);
+			GetInfo (GameManager.instance.info4,1);
 		}
 	}
 	/// <summary>

@@ -51,7 +51,8 @@ public class JobTests : GameTest
     [Fact]
     public void LevelList_ShowsNumbersLocksStarsAndPageCounter()
     {
-        Start("lvInfo1=1.2.1/2.0.1");
+        // Saved progress in which level 17, on the second page, is unlocked.
+        Start("lvInfo1=1.2.1/2.0.1/" + string.Join("/", Enumerable.Range(3, 14).Select(lv => lv + ".0.0")) + "/17.0.1");
         Run("GuanQia", "ChoiceMode 1");
         Assert.True(Shown(level.type1));
         Assert.True(Shown(ui.m_typeEasy));
@@ -65,6 +66,12 @@ public class JobTests : GameTest
         Assert.Equal("32", Sprite(level.m_backShi));
         Run("ChoiceLv 3");
         Assert.Contains("refused: level 3 is locked", m_out.ToString());
+        Assert.False(LevelButton(17).m_lock.gameObject.activeSelf);
+        Assert.Equal(new[] { "27", "21" }, new[] { Sprite(LevelButton(17).m_lvGe), Sprite(LevelButton(17).m_lvShi) });
+        Assert.True(LevelButton(18).m_lock.gameObject.activeSelf);
+        Run("drag -300", "ChoiceLv 17");
+        Assert.True(Shown(ui.m_lvStart));
+        Assert.Equal(new[] { "67", "61" }, new[] { Sprite(ui.m_lvNumGe), Sprite(ui.m_lvNumShi) });
     }
 
     [Fact]
