@@ -167,11 +167,14 @@ public class UIManager : MonoBehaviour
 	private int q;
 	public void NextBlock()
 	{
-		if (GameManager.instance.currentNum < GameManager.instance.showBlocksList.Count - 1)
+		// Picks the next piece's button, as a tap on it would, so the row and the landing stay in step.
+		int index = GameManager.instance.showBlocksList.IndexOf(GameManager.instance.currentBlock);
+		for (int i = 0; i < showButtonList.Count; i++)
 		{
-			GameManager.instance.currentNum++;
-			GameManager.instance.initCurrentBlock();
-			GameManager.instance.InitTopList();
+			if (index < GameManager.instance.showBlocksList.Count - 1 && showButtonList[i].GetComponent<BlockButton>().tagetGO == GameManager.instance.showBlocksList[index + 1])
+			{
+				ChouseBlock(showButtonList[i]);
+			}
 		}
 	}
 
@@ -788,11 +791,13 @@ public class UIManager : MonoBehaviour
 	public void PreviousBlock()
 	{
 		
-		if (GameManager.instance.currentNum > 0)
+		int index = GameManager.instance.showBlocksList.IndexOf(GameManager.instance.currentBlock);
+		for (int i = 0; i < showButtonList.Count; i++)
 		{
-			GameManager.instance.currentNum--;
-			GameManager.instance.initCurrentBlock();
-			GameManager.instance.InitTopList();
+			if (index > 0 && showButtonList[i].GetComponent<BlockButton>().tagetGO == GameManager.instance.showBlocksList[index - 1])
+			{
+				ChouseBlock(showButtonList[i]);
+			}
 		}
 	}
 

@@ -142,6 +142,16 @@ public class JobTests : GameTest
         Assert.Equal(game.showBlocksList[2], game.currentBlock);
         Assert.Equal(new[] { "blockButton3", "blockButton1" }, ui.blockButtonList.Where(Shown).OrderBy(b => b.transform.localPosition.x).Select(b => b.name));
         Assert.Equal(game.showBlocksList[0], ui.blockButtonList[1].GetComponent<BlockButton>().tagetGO);
+        Run("wait 2.3", "NextBlock", "DownBlock", "wait 0.1", "NextBlock");
+        Assert.Equal(game.showBlocksList[1], game.currentBlock);
+        Assert.Equal(new[] { "blockButton1" }, ui.blockButtonList.Where(Shown).Select(b => b.name));
+        Run("PreviousBlock", "PreviousBlock");
+        Assert.Equal(game.showBlocksList[0], game.currentBlock);
+        while (game.showBlocksList.Count > 0)
+            Run("DownBlock", "wait 0.1");
+        Run("wait 3");
+        Assert.True(Shown(ui.m_lvOver));
+        Assert.StartsWith("1.3.1/2.0.1", Saved("lvInfo1"));
     }
 
     [Fact]
