@@ -167,13 +167,26 @@ public class UIManager : MonoBehaviour
 	private int q;
 	public void NextBlock()
 	{
-		// Picks the next piece's button, as a tap on it would, so the row and the landing stay in step.
-		int index = GameManager.instance.showBlocksList.IndexOf(GameManager.instance.currentBlock);
+		ChouseNearBlock(1);
+	}
+
+	/// <summary>
+	/// Taps the button of the piece step places after the current one in showBlocksList, as a tap
+	/// on it would, so the row and the landing stay in step. Nothing happens past either end.
+	/// </summary>
+	private void ChouseNearBlock(int step)
+	{
+		int index = GameManager.instance.showBlocksList.IndexOf(GameManager.instance.currentBlock) + step;
+		if (index < 0 || index >= GameManager.instance.showBlocksList.Count)
+		{
+			return;
+		}
 		for (int i = 0; i < showButtonList.Count; i++)
 		{
-			if (index < GameManager.instance.showBlocksList.Count - 1 && showButtonList[i].GetComponent<BlockButton>().tagetGO == GameManager.instance.showBlocksList[index + 1])
+			if (showButtonList[i].GetComponent<BlockButton>().tagetGO == GameManager.instance.showBlocksList[index])
 			{
 				ChouseBlock(showButtonList[i]);
+				return;
 			}
 		}
 	}
@@ -791,14 +804,7 @@ public class UIManager : MonoBehaviour
 	public void PreviousBlock()
 	{
 		
-		int index = GameManager.instance.showBlocksList.IndexOf(GameManager.instance.currentBlock);
-		for (int i = 0; i < showButtonList.Count; i++)
-		{
-			if (index > 0 && showButtonList[i].GetComponent<BlockButton>().tagetGO == GameManager.instance.showBlocksList[index - 1])
-			{
-				ChouseBlock(showButtonList[i]);
-			}
-		}
+		ChouseNearBlock(-1);
 	}
 
 	public void BackModeGo()
