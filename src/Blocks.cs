@@ -46,7 +46,7 @@ public class Blocks : MonoBehaviour
     Vector3 GetWorldPos(Vector2 screenPos)
     {
         var camera = Camera.main;
-        return camera.ScreenToWorldPoint(new Vector3(screenPos.x, 15, Mathf.Abs(this.transform.position.z - camera.transform.position.z)));
+        return camera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, Mathf.Abs(this.transform.position.z - camera.transform.position.z)));
     }
 
     /// <summary>

@@ -629,7 +629,11 @@ public class GameManager : MonoBehaviour
 										tempObjs.RemoveAt (int.Parse (m_currentArrDown [k]));
 								}
 						}
-						// j is removed even when no listed index was below it.
+						// i and j are removed even when no listed index was below them.
+						if (!b) {
+								b = true;
+								tempObjs.RemoveAt (i);
+						}
 						if (!c) {
 								c = true;
 								tempObjs.RemoveAt (j);
@@ -876,10 +880,10 @@ public class GameManager : MonoBehaviour
 				/***记录最快时间**/
 				if (!PlayerPrefs.HasKey ("time")) {
 						//最佳
-						uiManager.timeList [4].sprite = uiManager.numLists [10];
-						uiManager.timeList [5].sprite = uiManager.numLists [10];
-						uiManager.timeList [6].sprite = uiManager.numLists [10];
-						uiManager.timeList [7].sprite = uiManager.numLists [10];
+						uiManager.timeList [4].sprite = uiManager.timeList [0].sprite;
+						uiManager.timeList [5].sprite = uiManager.timeList [1].sprite;
+						uiManager.timeList [6].sprite = uiManager.timeList [2].sprite;
+						uiManager.timeList [7].sprite = uiManager.timeList [3].sprite;
 
 						PlayerPrefs.SetFloat ("time", Mathf.Floor (time));
 				} else {

@@ -305,6 +305,7 @@ public class Level : MonoBehaviour {
 			Sprite spg = GameManager.instance.uiManager.numLists[m_totalPageNum%10+30];
 			Sprite sps = GameManager.instance.uiManager.numLists[(m_totalPageNum - m_totalPageNum%10)/10+30];
 			m_backShi.sprite = sps;
+			m_backGe.gameObject.SetActive(true);
 			m_backGe.sprite = spg;
 		}
 	}

@@ -233,8 +233,13 @@ public class UIManager : MonoBehaviour
 			}
 
 
-			// j is removed here if no entry fell below it. It always goes after i and after every
-			// index above j, so earlier removals never shift it.
+			// i and j are removed here if no entry fell below them. j always goes after i and after
+			// every index above j, so earlier removals never shift it.
+			if (!have)
+			{
+				have = true;
+				tempList.RemoveAt (i);
+			}
 			if (!haveJ)
 			{
 				haveJ = true;

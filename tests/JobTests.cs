@@ -92,6 +92,10 @@ public class JobTests : GameTest
         Run("BackModeGo", "ChoiceMode 2");
         Assert.Equal("31", Sprite(level.m_frontGe));
         Assert.Equal("31", Sprite(level.m_backShi));
+        // A set of twelve pages shows both digits of the total after a set of fewer than ten.
+        level.OnScrollPageChanged(12, 0);
+        Assert.True(Shown(level.m_backGe));
+        Assert.Equal("32", Sprite(level.m_backGe));
     }
 
     [Fact]
@@ -128,6 +132,11 @@ public class JobTests : GameTest
         Assert.True(game.startTime);
         Assert.True(Shown(ui.xinShouHelp1));
         Assert.Equal("1", Sprite(ui.secTwo));
+        // A level whose placed pieces all sit above both left-out ones still leaves out both.
+        game.m_LvText1 = new TextAsset("1:2.5,7.6,0");
+        Run("QiutGame", "ChoiceMode 1", "ChoiceLv 1", "StartGuanQia");
+        Assert.Equal(new[] { 0, 1, 3, 4, 8 }, Pieces(game.showBlocksList));
+        Assert.Equal(new[] { "blockButton1", "blockButton3", "blockButton4", "blockButton8" }, ui.blockButtonList.Where(Shown).Select(b => b.name));
     }
 
     [Fact]
