@@ -1045,7 +1045,9 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public void CloseBan()
 	{
-		GameManager.instance.startTime = true;
+		// The timer goes on only while pieces are left to place. With none left, GameManager.Update
+		// would take a running timer for a won level (on the title screen or the level start panel).
+		GameManager.instance.startTime = GameManager.instance.showBlocksList.Count > 0;
 		if (GameManager.instance.isSoundOn)
 		{
 			GameManager.instance.PlayShortSound(7);

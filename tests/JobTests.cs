@@ -287,6 +287,8 @@ public class JobTests : GameTest
     public void Settings_PanelsPauseTheTimerSoundToggleAndQuit()
     {
         Start();
+        Run("GuanQia", "ChoiceMode 1", "ChoiceLv 1", "Setting", "CloseBan", "wait 3");
+        Assert.False(Shown(ui.m_lvOver));
         Run("GuanQia", "ChoiceMode 1", "ChoiceLv 2", "ChoiceLv 1", "StartGuanQia", "wait 3", "Setting", "wait 1");
         Assert.True(Shown(ui.option));
         Assert.False(game.startTime);
