@@ -276,12 +276,12 @@ public class GameManager : MonoBehaviour
 						m_lvString = m_LvText4.text;
 				}
 				string[] tempNum = m_lvString.Split (';');
-				string[] tempNum1 = tempNum [i].ToString ().Split (':');
-				string[] tempNum2 = tempNum1 [1].ToString ().Split (',');
+				string[] tempNum1 = tempNum [i].Split (':');
+				string[] tempNum2 = tempNum1 [1].Split (',');
 				// Index 0 and index 1 of this list are later used as the two excluded block
 				// indices (j, i) in GameStart.
-				m_currentArrOut = tempNum2 [0].ToString ().Split ('.');
-				m_currentArrDown = tempNum2 [1].ToString ().Split ('.');
+				m_currentArrOut = tempNum2 [0].Split ('.');
+				m_currentArrDown = tempNum2 [1].Split ('.');
 				m_showAd = tempNum2 [2];
 		}
 
@@ -388,10 +388,10 @@ public class GameManager : MonoBehaviour
 				if (startTime) {
 						time += Time.deltaTime;
 						float temp = Mathf.Floor (time);
-						Sprite minOneSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [0].ToString ())];
-						Sprite minTwoSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [1].ToString ())];
-						Sprite secOneSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [2].ToString ())];
-						Sprite secTwoSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [3].ToString ())];
+						Sprite minOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [0].ToString ())];
+						Sprite minTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [1].ToString ())];
+						Sprite secOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [2].ToString ())];
+						Sprite secTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [3].ToString ())];
 						uiManager.minOne.sprite = minOneSp;
 						uiManager.minTwo.sprite = minTwoSp;
 						uiManager.secOne.sprite = secOneSp;
@@ -580,7 +580,7 @@ public class GameManager : MonoBehaviour
 				// were on the current piece.
 				bool collidersOn = currentBlock.GetComponent<BoxCollider> ().enabled;
 				ControlTrigger (true);
-				cloneBlock = Instantiate (currentBlock) as GameObject;
+				cloneBlock = Instantiate (currentBlock);
 				ControlTrigger (collidersOn);
 				if (!cloneBlock.GetComponent<Rigidbody> ()) {
 						cloneBlock.AddComponent<Rigidbody> ();
@@ -645,7 +645,7 @@ public class GameManager : MonoBehaviour
 		
 				for (int k = 0; k < tempObjs.Count; k++) {
 		
-						GameObject tempObj1 = Instantiate (tempObjs [k]) as GameObject;
+						GameObject tempObj1 = Instantiate (tempObjs [k]);
 						tempObj1.transform.parent = parentObj.transform; 
 						tempObj1.SetActive (false);
 						tempObj1.transform.localEulerAngles = Vector3.zero;	   
@@ -680,7 +680,7 @@ public class GameManager : MonoBehaviour
 				tempObjs.RemoveAt (j);
         
 				for (int k = 0; k < tempObjs.Count; k++) {
-						GameObject tempObj1 = Instantiate (tempObjs [k]) as GameObject;
+						GameObject tempObj1 = Instantiate (tempObjs [k]);
 						tempObj1.GetComponent<Blocks> ().enabled = false;
 						tempObj1.transform.Rotate (Vector3.zero, Space.World);
 						parentObj.transform.Rotate (Vector3.zero, Space.World);
@@ -872,10 +872,10 @@ public class GameManager : MonoBehaviour
 				float temp = Mathf.Floor (time);
 				// Adding 10 picks the second digit sprite set, stored at numLists 10..19, for the
 				// result screen.
-				uiManager.timeList [0].sprite = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [0].ToString ()) + 10];
-				uiManager.timeList [1].sprite = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [1].ToString ()) + 10];
-				uiManager.timeList [2].sprite = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [2].ToString ()) + 10];
-				uiManager.timeList [3].sprite = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [3].ToString ()) + 10];
+				uiManager.timeList [0].sprite = uiManager.numLists [int.Parse (TimeControl (temp) [0].ToString ()) + 10];
+				uiManager.timeList [1].sprite = uiManager.numLists [int.Parse (TimeControl (temp) [1].ToString ()) + 10];
+				uiManager.timeList [2].sprite = uiManager.numLists [int.Parse (TimeControl (temp) [2].ToString ()) + 10];
+				uiManager.timeList [3].sprite = uiManager.numLists [int.Parse (TimeControl (temp) [3].ToString ()) + 10];
 				
 				/***记录最快时间**/
 				if (!PlayerPrefs.HasKey ("time")) {
@@ -888,10 +888,10 @@ public class GameManager : MonoBehaviour
 						PlayerPrefs.SetFloat ("time", Mathf.Floor (time));
 				} else {
 						float temp1 = Mathf.Floor (PlayerPrefs.GetFloat ("time"));
-						uiManager.timeList [4].sprite = uiManager.numLists [int.Parse (TimeControl (temp1).ToCharArray () [0].ToString ()) + 10];
-						uiManager.timeList [5].sprite = uiManager.numLists [int.Parse (TimeControl (temp1).ToCharArray () [1].ToString ()) + 10];
-						uiManager.timeList [6].sprite = uiManager.numLists [int.Parse (TimeControl (temp1).ToCharArray () [2].ToString ()) + 10];
-						uiManager.timeList [7].sprite = uiManager.numLists [int.Parse (TimeControl (temp1).ToCharArray () [3].ToString ()) + 10];
+						uiManager.timeList [4].sprite = uiManager.numLists [int.Parse (TimeControl (temp1) [0].ToString ()) + 10];
+						uiManager.timeList [5].sprite = uiManager.numLists [int.Parse (TimeControl (temp1) [1].ToString ()) + 10];
+						uiManager.timeList [6].sprite = uiManager.numLists [int.Parse (TimeControl (temp1) [2].ToString ()) + 10];
+						uiManager.timeList [7].sprite = uiManager.numLists [int.Parse (TimeControl (temp1) [3].ToString ()) + 10];
 						// A lower time is better, and only whole seconds are stored.
 						if (temp1 > Mathf.Floor (time)) {
 								PlayerPrefs.SetFloat ("time", Mathf.Floor (time));
@@ -916,10 +916,10 @@ public class GameManager : MonoBehaviour
 				isAddButton = 0;
 				time = 0;
 				float temp = time;
-				Sprite minOneSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [0].ToString ())];
-				Sprite minTwoSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [1].ToString ())];
-				Sprite secOneSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [2].ToString ())];
-				Sprite secTwoSp = uiManager.numLists [int.Parse (TimeControl (temp).ToCharArray () [3].ToString ())];
+				Sprite minOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [0].ToString ())];
+				Sprite minTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [1].ToString ())];
+				Sprite secOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [2].ToString ())];
+				Sprite secTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [3].ToString ())];
 				uiManager.minOne.sprite = minOneSp;
 				uiManager.minTwo.sprite = minTwoSp;
 				uiManager.secOne.sprite = secOneSp;

@@ -56,22 +56,22 @@ public class Level : MonoBehaviour {
 		{
 			m_pageTemp = m_pageList;
 			// Rounds up so a partial last page counts, e.g. 20 levels / 16 = 1.25 gives 2 pages.
-			m_totalPageNum = int.Parse(""+Mathf.Ceil(GameManager.instance.m_lvList1.Count/16f));
+			m_totalPageNum = Mathf.CeilToInt(GameManager.instance.m_lvList1.Count/16f);
 		}
 		else if(GameManager.instance.m_levelType == 2)
 		{
 			m_pageTemp = m_pageList1;
-			m_totalPageNum = int.Parse(""+Mathf.Ceil(GameManager.instance.m_lvList2.Count/16f));
+			m_totalPageNum = Mathf.CeilToInt(GameManager.instance.m_lvList2.Count/16f);
 		}
 		else if(GameManager.instance.m_levelType == 3)
 		{
 			m_pageTemp = m_pageList2;
-			m_totalPageNum = int.Parse(""+Mathf.Ceil(GameManager.instance.m_lvList3.Count/16f));
+			m_totalPageNum = Mathf.CeilToInt(GameManager.instance.m_lvList3.Count/16f);
 		}
 		else if(GameManager.instance.m_levelType == 4)
 		{
 			m_pageTemp = m_pageList3;
-			m_totalPageNum = int.Parse(""+Mathf.Ceil(GameManager.instance.m_lvList4.Count/16f));
+			m_totalPageNum = Mathf.CeilToInt(GameManager.instance.m_lvList4.Count/16f);
 		}
 		// Cleared first so switching level type does not append to the previous set's pages.
 		m_lvList.Clear ();
@@ -139,7 +139,7 @@ public class Level : MonoBehaviour {
 				tempIslock = true;
 			}
 			// Level numbers are 1-based; e.g. level 20 gives page 1, slot 3.
-			int tempIndex1 = int.Parse(""+Mathf.Floor((tempLevel-1)/16));
+			int tempIndex1 = (tempLevel-1)/16;
 			int tempIndex2 = tempLevel-1-tempIndex1*16;
 			m_lvList[tempIndex1][tempIndex2].GetComponent<LevelBtn>().GetInfo(tempIslock,tempScore,tempLevel);
 		}

@@ -538,7 +538,7 @@ public class UIManager : MonoBehaviour
 		
 		if (GameManager.instance.m_levelType == 1)
 		{
-			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList1[GameManager.instance.m_currentLvNum - 1]) as GameObject;
+			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList1[GameManager.instance.m_currentLvNum - 1]);
 			// The first three Easy levels show a newcomer hint after a delay. Level 2 opens hint
 			// panel 3 and level 3 opens hint panel 2; the isHelp flags follow the panel, not the
 			// level number.
@@ -563,15 +563,15 @@ public class UIManager : MonoBehaviour
 		}
 		else if (GameManager.instance.m_levelType == 2)
 		{
-			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList2[GameManager.instance.m_currentLvNum - 1]) as GameObject;
+			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList2[GameManager.instance.m_currentLvNum - 1]);
 		}
 		else if (GameManager.instance.m_levelType == 3)
 		{
-			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList3[GameManager.instance.m_currentLvNum - 1]) as GameObject;
+			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList3[GameManager.instance.m_currentLvNum - 1]);
 		}
 		else if (GameManager.instance.m_levelType == 4)
 		{
-			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList4[GameManager.instance.m_currentLvNum - 1]) as GameObject;
+			GameManager.instance.m_DownGo = Instantiate(GameManager.instance.m_lvList4[GameManager.instance.m_currentLvNum - 1]);
 		}
 		// The level is re-parented under parentObj with its rotation zeroed, so it lines up with
 		// the play area before GameStart.
@@ -1283,10 +1283,10 @@ public class UIManager : MonoBehaviour
 	{
 		// TimeControl is expected to return at least four digit characters, read as minute tens,
 		// minute ones, second tens and second ones. A non-digit character makes int.Parse throw.
-		m_minShi.sprite = numLists[int.Parse("" + GameManager.instance.TimeControl(time).ToCharArray()[0] + "") + 40];
-		m_minGe.sprite = numLists[int.Parse("" + GameManager.instance.TimeControl(time).ToCharArray()[1] + "") + 40];
-		m_secShi.sprite = numLists[int.Parse("" + GameManager.instance.TimeControl(time).ToCharArray()[2] + "") + 40];
-		m_secGe.sprite = numLists[int.Parse("" + GameManager.instance.TimeControl(time).ToCharArray()[3] + "") + 40];
+		m_minShi.sprite = numLists[int.Parse(GameManager.instance.TimeControl(time)[0].ToString()) + 40];
+		m_minGe.sprite = numLists[int.Parse(GameManager.instance.TimeControl(time)[1].ToString()) + 40];
+		m_secShi.sprite = numLists[int.Parse(GameManager.instance.TimeControl(time)[2].ToString()) + 40];
+		m_secGe.sprite = numLists[int.Parse(GameManager.instance.TimeControl(time)[3].ToString()) + 40];
 	}
 
 	public void ChouseBlock(Button target)

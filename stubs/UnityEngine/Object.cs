@@ -22,8 +22,6 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Instantiate<Object>(original); }
-
         /// <summary>
         /// Copies the object's GameObject with its components and children: public fields and the
         /// engine's own state carry over (references inside the copy point into the copy), private

@@ -44,7 +44,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Abs(float f) { return Math.Abs(f); }
     }
