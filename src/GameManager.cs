@@ -388,14 +388,10 @@ public class GameManager : MonoBehaviour
 				if (startTime) {
 						time += Time.deltaTime;
 						float temp = Mathf.Floor (time);
-						Sprite minOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [0].ToString ())];
-						Sprite minTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [1].ToString ())];
-						Sprite secOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [2].ToString ())];
-						Sprite secTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [3].ToString ())];
-						uiManager.minOne.sprite = minOneSp;
-						uiManager.minTwo.sprite = minTwoSp;
-						uiManager.secOne.sprite = secOneSp;
-						uiManager.secTwo.sprite = secTwoSp;
+						uiManager.minOne.sprite = uiManager.numLists [int.Parse (TimeControl (temp) [0].ToString ())];
+						uiManager.minTwo.sprite = uiManager.numLists [int.Parse (TimeControl (temp) [1].ToString ())];
+						uiManager.secOne.sprite = uiManager.numLists [int.Parse (TimeControl (temp) [2].ToString ())];
+						uiManager.secTwo.sprite = uiManager.numLists [int.Parse (TimeControl (temp) [3].ToString ())];
 				}
 		if (!instance.isTouched && !instance.topTouched) {
 						instance.uiManager.wrongText.gameObject.SetActive (false);
@@ -915,15 +911,10 @@ public class GameManager : MonoBehaviour
 				currentNum = 0;
 				isAddButton = 0;
 				time = 0;
-				float temp = time;
-				Sprite minOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [0].ToString ())];
-				Sprite minTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [1].ToString ())];
-				Sprite secOneSp = uiManager.numLists [int.Parse (TimeControl (temp) [2].ToString ())];
-				Sprite secTwoSp = uiManager.numLists [int.Parse (TimeControl (temp) [3].ToString ())];
-				uiManager.minOne.sprite = minOneSp;
-				uiManager.minTwo.sprite = minTwoSp;
-				uiManager.secOne.sprite = secOneSp;
-				uiManager.secTwo.sprite = secTwoSp;
+				uiManager.minOne.sprite = uiManager.numLists [int.Parse (TimeControl (time) [0].ToString ())];
+				uiManager.minTwo.sprite = uiManager.numLists [int.Parse (TimeControl (time) [1].ToString ())];
+				uiManager.secOne.sprite = uiManager.numLists [int.Parse (TimeControl (time) [2].ToString ())];
+				uiManager.secTwo.sprite = uiManager.numLists [int.Parse (TimeControl (time) [3].ToString ())];
 				// The returned string is discarded.
 				TimeControl (time);
 				startTime = false;

@@ -77,8 +77,7 @@ public class Level : MonoBehaviour {
 		m_lvList.Clear ();
 		for(int i = 0;i<m_pageTemp.Count;i++)
 		{
-			List<GameObject> m_tempList = m_pageTemp[i].GetComponent<LevelPage>().m_itemList;
-			m_lvList.Add(m_tempList);
+			m_lvList.Add(m_pageTemp[i].GetComponent<LevelPage>().m_itemList);
 		}
 
 		if(GameManager.instance.m_levelType == 1)
@@ -278,35 +277,29 @@ public class Level : MonoBehaviour {
 		m_totalPageNum = pageCount;
 		if(m_currentPageNum <10)
 		{
-			Sprite sp = GameManager.instance.uiManager.numLists[m_currentPageNum+30];
-			m_frontGe.sprite = sp;
+			m_frontGe.sprite = GameManager.instance.uiManager.numLists[m_currentPageNum+30];
 			m_frontShi.gameObject.SetActive(false);
 		}
 		else
 		{
-			Sprite spg = GameManager.instance.uiManager.numLists[m_currentPageNum%10+30];
-			// Tens digit, e.g. page 12 gives (12-2)/10 = 1.
-			Sprite sps = GameManager.instance.uiManager.numLists[(m_currentPageNum - m_currentPageNum%10)/10+30];
 			m_frontShi.gameObject.SetActive(true);
-			m_frontShi.sprite = sps;
-			m_frontGe.sprite = spg;
+			// Tens digit, e.g. page 12 gives (12-2)/10 = 1.
+			m_frontShi.sprite = GameManager.instance.uiManager.numLists[(m_currentPageNum - m_currentPageNum%10)/10+30];
+			m_frontGe.sprite = GameManager.instance.uiManager.numLists[m_currentPageNum%10+30];
 		}
 
 
 		// A single-digit total is drawn in m_backShi, not m_backGe.
 		if(m_totalPageNum <10)
 		{
-			Sprite sp = GameManager.instance.uiManager.numLists[m_totalPageNum+30];
-			m_backShi.sprite = sp;
+			m_backShi.sprite = GameManager.instance.uiManager.numLists[m_totalPageNum+30];
 			m_backGe.gameObject.SetActive(false);
 		}
 		else
 		{
-			Sprite spg = GameManager.instance.uiManager.numLists[m_totalPageNum%10+30];
-			Sprite sps = GameManager.instance.uiManager.numLists[(m_totalPageNum - m_totalPageNum%10)/10+30];
-			m_backShi.sprite = sps;
+			m_backShi.sprite = GameManager.instance.uiManager.numLists[(m_totalPageNum - m_totalPageNum%10)/10+30];
 			m_backGe.gameObject.SetActive(true);
-			m_backGe.sprite = spg;
+			m_backGe.sprite = GameManager.instance.uiManager.numLists[m_totalPageNum%10+30];
 		}
 	}
 }

@@ -51,8 +51,7 @@ public class LevelBtn : MonoBehaviour {
 		{
 			// Level digit sprites start at offset 20 in numLists; digit positions shift per digit
 			// count to keep the number centred.
-			Sprite sp = GameManager.instance.uiManager.numLists[lv+20];
-			m_lvGe.sprite = sp;
+			m_lvGe.sprite = GameManager.instance.uiManager.numLists[lv+20];
 			m_lvGe.GetComponent<RectTransform>().localPosition = new Vector3(2.6f,33.5f,0);
 			m_lvShi.gameObject.SetActive(false);
 			m_lvBai.gameObject.SetActive(false);
@@ -61,11 +60,9 @@ public class LevelBtn : MonoBehaviour {
 		{
 			int g = lv%10;
 			int s = (lv - g)/10;
-			Sprite spg = GameManager.instance.uiManager.numLists[g+20];
-			m_lvGe.sprite = spg;
+			m_lvGe.sprite = GameManager.instance.uiManager.numLists[g+20];
 			m_lvGe.GetComponent<RectTransform>().localPosition = new Vector3(30.8f,33.5f,0);
-			Sprite sps = GameManager.instance.uiManager.numLists[s+20];
-			m_lvShi.sprite = sps;
+			m_lvShi.sprite = GameManager.instance.uiManager.numLists[s+20];
 			m_lvShi.GetComponent<RectTransform>().localPosition = new Vector3(-17.5f,33.5f,0);
 			m_lvShi.gameObject.SetActive(true);
 			m_lvBai.gameObject.SetActive(false);
@@ -76,14 +73,11 @@ public class LevelBtn : MonoBehaviour {
 			int g = lv%100%10;
 			int s = (lv%100 - g)/10;
 			int b = (lv - s*10 - g)/100;
-			Sprite spg = GameManager.instance.uiManager.numLists[g+20];
-			m_lvGe.sprite = spg;
+			m_lvGe.sprite = GameManager.instance.uiManager.numLists[g+20];
 			m_lvGe.GetComponent<RectTransform>().localPosition = new Vector3(53f,33.5f,0);
-			Sprite sps = GameManager.instance.uiManager.numLists[s+20];
-			m_lvShi.sprite = sps;
+			m_lvShi.sprite = GameManager.instance.uiManager.numLists[s+20];
 			m_lvShi.GetComponent<RectTransform>().localPosition = new Vector3(2.6f,33.5f,0);
-			Sprite spb = GameManager.instance.uiManager.numLists[b+20];
-			m_lvBai.sprite = spb;
+			m_lvBai.sprite = GameManager.instance.uiManager.numLists[b+20];
 			m_lvBai.GetComponent<RectTransform>().localPosition = new Vector3(-48f,33.5f,0);
 			m_lvShi.gameObject.SetActive(true);
 			m_lvBai.gameObject.SetActive(true);

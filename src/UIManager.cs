@@ -619,8 +619,7 @@ public class UIManager : MonoBehaviour
 
 		if (lv < 10)
 		{
-			Sprite tempGe = numLists[lv + 40];
-			m_numGe.sprite = tempGe;
+			m_numGe.sprite = numLists[lv + 40];
 			m_numShi.gameObject.SetActive(false);
 			m_numBai.gameObject.SetActive(false);
 		}
@@ -629,11 +628,9 @@ public class UIManager : MonoBehaviour
 			int baiLv = lv % 10;
 			int shiLv = (lv - baiLv) / 10;
 
-			Sprite tempGe = numLists[baiLv + 40];
-			m_numGe.sprite = tempGe;
+			m_numGe.sprite = numLists[baiLv + 40];
 
-			Sprite tempShi = numLists[shiLv + 40];
-			m_numShi.sprite = tempShi;
+			m_numShi.sprite = numLists[shiLv + 40];
 			
 			m_numBai.gameObject.SetActive(false);
 		}
@@ -644,14 +641,11 @@ public class UIManager : MonoBehaviour
 			int shiLv = ((lv % 100) - geLv) / 10;
 			int baiLv = (lv - shiLv * 10 - geLv) / 100;
 
-			Sprite tempGe = numLists[geLv + 40];
-			m_numGe.sprite = tempGe;
+			m_numGe.sprite = numLists[geLv + 40];
 
-			Sprite tempShi = numLists[shiLv + 40];
-			m_numShi.sprite = tempShi;
+			m_numShi.sprite = numLists[shiLv + 40];
 
-			Sprite tempBai = numLists[baiLv + 40];
-			m_numBai.sprite = tempBai;
+			m_numBai.sprite = numLists[baiLv + 40];
 		}
 	}
 
@@ -668,8 +662,7 @@ public class UIManager : MonoBehaviour
 
 		if (lv < 10)
 		{
-			Sprite tempGe = numLists[lv + 60];
-			m_lvNumGe.sprite = tempGe;
+			m_lvNumGe.sprite = numLists[lv + 60];
 			m_lvNumGe.transform.localPosition = new Vector3(0f, 27f, 0f);
 			m_lvNumShi.gameObject.SetActive(false);
 			m_lvNumBai.gameObject.SetActive(false);
@@ -679,12 +672,10 @@ public class UIManager : MonoBehaviour
 			int baiLv = lv % 10;
 			int shiLv = (lv - baiLv) / 10;
 
-			Sprite tempGe = numLists[baiLv + 60];
-			m_lvNumGe.sprite = tempGe;
+			m_lvNumGe.sprite = numLists[baiLv + 60];
 			m_lvNumGe.transform.localPosition = new Vector3(34f, 27f, 0f);
 
-			Sprite tempShi = numLists[shiLv + 60];
-			m_lvNumShi.sprite = tempShi;
+			m_lvNumShi.sprite = numLists[shiLv + 60];
 			m_lvNumShi.transform.localPosition = new Vector3(-34f, 27f, 0f);
 			
 			m_lvNumBai.gameObject.SetActive(false);
@@ -695,16 +686,13 @@ public class UIManager : MonoBehaviour
 			int shiLv = ((lv % 100) - geLv) / 10;
 			int baiLv = (lv - shiLv * 10 - geLv) / 100;
 
-			Sprite tempGe = numLists[geLv + 60];
-			m_lvNumGe.sprite = tempGe;
+			m_lvNumGe.sprite = numLists[geLv + 60];
 			m_lvNumGe.transform.localPosition = new Vector3(68f, 27f, 0f);
 
-			Sprite tempShi = numLists[shiLv + 60];
-			m_lvNumShi.sprite = tempShi;
+			m_lvNumShi.sprite = numLists[shiLv + 60];
 			m_lvNumShi.transform.localPosition = new Vector3(0f, 27f, 0f);
 
-			Sprite tempBai = numLists[baiLv + 60];
-			m_lvNumBai.sprite = tempBai;
+			m_lvNumBai.sprite = numLists[baiLv + 60];
 			m_lvNumBai.transform.localPosition = new Vector3(-68f, 27f, 0f);
 		}
 	}
