@@ -213,14 +213,14 @@ public class GameManager : MonoBehaviour
 			} else {
 
 					string tempStr = PlayerPrefs.GetString (name);
-					string[] tempNum1 = tempStr.Split ('/');
-					string[] tempNum2 = m_LvInfo.Split ('/');
+					string[] tempSavedList = tempStr.Split ('/');
+					string[] tempShippedList = m_LvInfo.Split ('/');
 
-					if (tempNum1.Length < tempNum2.Length) {
+					if (tempSavedList.Length < tempShippedList.Length) {
 							// Every saved entry stays as it is; the shipped entries beyond them are
 							// appended, each after a '/'.
-							for (int i = tempNum1.Length; i < tempNum2.Length; i++) {
-									tempStr = tempStr + "/" + tempNum2 [i];
+							for (int i = tempSavedList.Length; i < tempShippedList.Length; i++) {
+									tempStr = tempStr + "/" + tempShippedList [i];
 							}
 							PlayerPrefs.SetString (name, tempStr);
 					}
@@ -275,14 +275,14 @@ public class GameManager : MonoBehaviour
 				} else if (m_levelType == 4) {
 						m_lvString = m_LvText4.text;
 				}
-				string[] tempNum = m_lvString.Split (';');
-				string[] tempNum1 = tempNum [i].Split (':');
-				string[] tempNum2 = tempNum1 [1].Split (',');
+				string[] tempLevelList = m_lvString.Split (';');
+				string[] tempLevelInfo = tempLevelList [i].Split (':');
+				string[] tempFieldList = tempLevelInfo [1].Split (',');
 				// Index 0 and index 1 of this list are later used as the two excluded block
 				// indices (j, i) in GameStart.
-				m_currentArrOut = tempNum2 [0].Split ('.');
-				m_currentArrDown = tempNum2 [1].Split ('.');
-				m_showAd = tempNum2 [2];
+				m_currentArrOut = tempFieldList [0].Split ('.');
+				m_currentArrDown = tempFieldList [1].Split ('.');
+				m_showAd = tempFieldList [2];
 		}
 
 		void CreateEff ()
@@ -597,8 +597,8 @@ public class GameManager : MonoBehaviour
 						tempObjs.Add (go);
 				}
 				//删除指定物体
-				bool b = false;
-				bool c = false;
+				bool haveI = false;
+				bool haveJ = false;
 				if (m_ChoiceType == 1) {
 						// In level mode the "down" list must be in descending order and interleave
 						// with i and j. Entries above i go first, then i, then those between i and
@@ -608,30 +608,30 @@ public class GameManager : MonoBehaviour
 								if (int.Parse (m_currentArrDown [k]) > i) {
 										tempObjs.RemoveAt (int.Parse (m_currentArrDown [k]));
 								} else if (int.Parse (m_currentArrDown [k]) < i && int.Parse (m_currentArrDown [k]) > j) {
-										if (!b) {
-												b = true;
+										if (!haveI) {
+												haveI = true;
 												tempObjs.RemoveAt (i);
 										}
 										tempObjs.RemoveAt (int.Parse (m_currentArrDown [k]));
 								} else if (int.Parse (m_currentArrDown [k]) < j) {
-										if (!b) {
-												b = true;
+										if (!haveI) {
+												haveI = true;
 												tempObjs.RemoveAt (i);
 										}
-										if (!c) {
-												c = true;
+										if (!haveJ) {
+												haveJ = true;
 												tempObjs.RemoveAt (j);
 										}
 										tempObjs.RemoveAt (int.Parse (m_currentArrDown [k]));
 								}
 						}
 						// i and j are removed even when no listed index was below them.
-						if (!b) {
-								b = true;
+						if (!haveI) {
+								haveI = true;
 								tempObjs.RemoveAt (i);
 						}
-						if (!c) {
-								c = true;
+						if (!haveJ) {
+								haveJ = true;
 								tempObjs.RemoveAt (j);
 						}
 				} else {

@@ -30,7 +30,7 @@ public class Level : MonoBehaviour {
 	private int m_currentPageNum;
 	private int m_totalPageNum;
 	private int tempType;
-	private int tempNum1;
+	private int m_entryNum;
 	
 	void Awake ()
 	{
@@ -112,13 +112,13 @@ public class Level : MonoBehaviour {
 		}
 		if(type == 0)
 		{
-			tempNum1 = 16;
+			m_entryNum = 16;
 		}
 		else
 		{
-			tempNum1 = m_infoList.Count;
+			m_entryNum = m_infoList.Count;
 		}
-		for(int i = 0;i<tempNum1;i++)
+		for(int i = 0;i<m_entryNum;i++)
 		{
 			// Each entry is "level.score.lock"; a lock value of 1 means unlocked, anything else
 			// means locked.

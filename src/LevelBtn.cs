@@ -15,7 +15,7 @@ public class LevelBtn : MonoBehaviour {
 	public Image m_start2;
 	public Image m_start3;
 	private int m_levelNum;
-	private int m_startNum;
+	private int m_starNum;
 	
 	void Start () {
 	
@@ -29,9 +29,9 @@ public class LevelBtn : MonoBehaviour {
 	{
 		return m_levelNum;
 	}
-	public int GetStartNum()
+	public int GetStarNum()
 	{
-		return m_startNum;
+		return m_starNum;
 	}
 	/// <summary>
 	/// The score is stored and used as the star count.
@@ -39,7 +39,7 @@ public class LevelBtn : MonoBehaviour {
 	public void GetInfo(bool isLock,int score,int lv)
 	{
 		m_levelNum = lv;
-		m_startNum = score;
+		m_starNum = score;
 		m_lock.gameObject.SetActive(isLock);
 		m_unLock.SetActive(!isLock);
 		SetLvNum(lv);

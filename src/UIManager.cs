@@ -163,8 +163,8 @@ public class UIManager : MonoBehaviour
 
 	}
 
-	private int n;
-	private int q;
+	private int m_cubeNum1;
+	private int m_cubeNum2;
 	public void NextBlock()
 	{
 		ChouseNearBlock(1);
@@ -199,7 +199,7 @@ public class UIManager : MonoBehaviour
 			tempList.Add(tempBtn);
 			tempBtn.gameObject.SetActive(false);
 		}
-		bool have = false;
+		bool haveI = false;
 		bool haveJ = false;
 		
 
@@ -214,14 +214,14 @@ public class UIManager : MonoBehaviour
 				if (int.Parse(GameManager.instance.m_currentArrDown [index]) > i) {
 					tempList.RemoveAt(int.Parse(GameManager.instance.m_currentArrDown [index]));
 				} else if (int.Parse(GameManager.instance.m_currentArrDown[index]) < i && int.Parse(GameManager.instance.m_currentArrDown[index]) > j) {
-					if (!have) {
-						have = true;
+					if (!haveI) {
+						haveI = true;
 						tempList.RemoveAt (i);
 					}
 					tempList.RemoveAt (int.Parse (GameManager.instance.m_currentArrDown [index]));
 				} else if (int.Parse (GameManager.instance.m_currentArrDown [index]) < j) {
-					if (!have) {
-						have = true;
+					if (!haveI) {
+						haveI = true;
 						tempList.RemoveAt (i);
 					}
 					if (!haveJ) {
@@ -235,9 +235,9 @@ public class UIManager : MonoBehaviour
 
 			// i and j are removed here if no entry fell below them. j always goes after i and after
 			// every index above j, so earlier removals never shift it.
-			if (!have)
+			if (!haveI)
 			{
-				have = true;
+				haveI = true;
 				tempList.RemoveAt (i);
 			}
 			if (!haveJ)
@@ -320,14 +320,15 @@ public class UIManager : MonoBehaviour
 
 	/// <summary>
 	/// Dice roll: plays the rolling sound, then shows the results after 0.5s and plays the landing
-	/// sound at 1.7s. i and j are kept in n and q because Invoke cannot pass arguments.
+	/// sound at 1.7s. i and j are kept in m_cubeNum1 and m_cubeNum2 because Invoke cannot pass
+	/// arguments.
 	/// </summary>
 	public void ShowCubeList(int i, int j)
 	{
         m_shaizi1.gameObject.SetActive(true);
         m_shaizi2.gameObject.SetActive(true);
-		n = i;
-		q = j;
+		m_cubeNum1 = i;
+		m_cubeNum2 = j;
 		if (GameManager.instance.isSoundOn)
 		{
 			GameManager.instance.PlayShortSound(8);
@@ -338,16 +339,16 @@ public class UIManager : MonoBehaviour
 
 	void ShowShaiZiOver()
 	{
-		m_cubeList[n].SetActive(true);
-		m_cubeList[q].SetActive(true);
+		m_cubeList[m_cubeNum1].SetActive(true);
+		m_cubeList[m_cubeNum2].SetActive(true);
 		m_shaiziOver1.gameObject.SetActive(true);
 		m_shaiziOver2.gameObject.SetActive(true);
 
 		m_shaizi1.gameObject.SetActive(false);
 		m_shaizi2.gameObject.SetActive(false);
 
-		m_shaiziOver1.sprite = m_shaiziOverList[n];
-		m_shaiziOver2.sprite = m_shaiziOverList[q];
+		m_shaiziOver1.sprite = m_shaiziOverList[m_cubeNum1];
+		m_shaiziOver2.sprite = m_shaiziOverList[m_cubeNum2];
 
 		// The result images take the exact spot of the spinning dice they replace.
 		m_shaiziOver1.transform.position = m_shaizi1.transform.position;
@@ -380,7 +381,7 @@ public class UIManager : MonoBehaviour
 	List<string> m_infoList = new List<string>();
 	private void RefreshModeBtn()
 	{
-		// Each mode unlocks when a given entry of the progress string is done. Normal needs level
+		// Each mode unlocks when a given entry of the progress string is unlocked. Normal needs level
 		// 4 of info1, Hard needs level 4 of info2, Hell needs level 4 of info3, and Random needs
 		// level 2 of info3.
 		if (GetInfo(GameManager.instance.info1, 4))
@@ -427,7 +428,7 @@ public class UIManager : MonoBehaviour
 
 	/// <summary>
 	/// info is a '/'-separated list of records, each with at least three '.'-separated fields. The
-	/// third field set to 1 means completed. lv is 1-based. A short list, a short record or a
+	/// third field set to 1 means unlocked. lv is 1-based. A short list, a short record or a
 	/// non-numeric field throws.
 	/// </summary>
 	private bool GetInfo(string info, int lv)
@@ -441,17 +442,17 @@ public class UIManager : MonoBehaviour
 
 		string[] infoArr = m_infoList[lv - 1].Split('.');
 
-        bool istm = false;
+        bool isUnlock = false;
 		int value = int.Parse(infoArr[2]);
 		if (value == 1)
 		{
-            istm = true;
+            isUnlock = true;
 		}
 		else
 		{
-            istm = false;
+            isUnlock = false;
         }
-		return istm;
+		return isUnlock;
 	}
 
 	public void ChoiceLv(GameObject parent)
@@ -479,7 +480,7 @@ public class UIManager : MonoBehaviour
 		// clock does not run behind the start panel.
 		ban.SetActive(true);
 
-		int num = parent.GetComponent<LevelBtn>().GetStartNum();
+		int num = parent.GetComponent<LevelBtn>().GetStarNum();
 		if (num == 0)
 		{
 			m_startStar1.gameObject.SetActive(false);
@@ -625,10 +626,10 @@ public class UIManager : MonoBehaviour
 		}
 		else if (lv >= 10 && lv < 100)
 		{
-			int baiLv = lv % 10;
-			int shiLv = (lv - baiLv) / 10;
+			int geLv = lv % 10;
+			int shiLv = (lv - geLv) / 10;
 
-			m_numGe.sprite = numLists[baiLv + 40];
+			m_numGe.sprite = numLists[geLv + 40];
 
 			m_numShi.sprite = numLists[shiLv + 40];
 			
@@ -669,10 +670,10 @@ public class UIManager : MonoBehaviour
 		}
 		else if (lv >= 10 && lv < 100)
 		{
-			int baiLv = lv % 10;
-			int shiLv = (lv - baiLv) / 10;
+			int geLv = lv % 10;
+			int shiLv = (lv - geLv) / 10;
 
-			m_lvNumGe.sprite = numLists[baiLv + 60];
+			m_lvNumGe.sprite = numLists[geLv + 60];
 			m_lvNumGe.transform.localPosition = new Vector3(34f, 27f, 0f);
 
 			m_lvNumShi.sprite = numLists[shiLv + 60];
@@ -714,28 +715,28 @@ public class UIManager : MonoBehaviour
 		xinShouHelp3.SetActive(false);
 		GameManager.instance.m_currentLvNum++;
 		m_mohu.gameObject.SetActive(true);
-		int chazhi = 0;
+		int lvCount = 0;
 		
 		if (GameManager.instance.m_levelType == 1)
 		{
-			chazhi = GameManager.instance.m_lvList1.Count;
+			lvCount = GameManager.instance.m_lvList1.Count;
 		}
 		else if (GameManager.instance.m_levelType == 2)
 		{
-			chazhi = GameManager.instance.m_lvList2.Count;
+			lvCount = GameManager.instance.m_lvList2.Count;
 		}
 		else if (GameManager.instance.m_levelType == 3)
 		{
-			chazhi = GameManager.instance.m_lvList3.Count;
+			lvCount = GameManager.instance.m_lvList3.Count;
 		}
 		else if (GameManager.instance.m_levelType == 4)
 		{
-			chazhi = GameManager.instance.m_lvList4.Count;
+			lvCount = GameManager.instance.m_lvList4.Count;
 		}
 
 		// After the last level of the current difficulty, play returns to mode selection instead
 		// of indexing past the end of the level list.
-		if (GameManager.instance.m_currentLvNum > chazhi)
+		if (GameManager.instance.m_currentLvNum > lvCount)
 		{
 			ban.SetActive(false);
 			m_lvStart.SetActive(false);
@@ -923,7 +924,7 @@ public class UIManager : MonoBehaviour
 			m_lvOver.SetActive(true);
             m_mohu.gameObject.SetActive(false);
             m_lvEff.SetActive(true);
-			StartShow(GameManager.instance.m_starNum);
+			ShowStar(GameManager.instance.m_starNum);
 		}
         
 		fade.gameObject.SetActive(true);
@@ -934,7 +935,7 @@ public class UIManager : MonoBehaviour
 	/// The stars appear one after another, 0.3s apart. Only a three-star result tries to show an
 	/// interstitial, timed after the last star. A starNum outside 1..3 leaves the stars unchanged.
 	/// </summary>
-	private void StartShow(int starNum)
+	private void ShowStar(int starNum)
 	{
 		m_star2.GetComponent<Animator>().enabled = false;
 		m_star3.GetComponent<Animator>().enabled = false;

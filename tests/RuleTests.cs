@@ -18,7 +18,7 @@ public class RuleTests : GameTest
         Assert.Equal(3, level.GetScoreByLv(1));
         Assert.Equal(2, level.GetScoreByLv(20));
         Assert.Equal(0, level.GetScoreByLv(21));
-        Assert.Equal(2, LevelButton(20).GetStartNum());
+        Assert.Equal(2, LevelButton(20).GetStarNum());
     }
 
     [Fact]
