@@ -71,9 +71,10 @@ public class Player
         game.AllAudioClips = Enumerable.Range(0, 10).Select(k => new AudioClip("sound" + k)).ToArray();
         for (int s = 1; s <= 4; s++)
         {
-            typeof(GameManager).GetField("m_LvText" + s).SetValue(game, new TextAsset(LevelData("lvText" + s)));
+            string levels = LevelData("lvText" + s);
+            typeof(GameManager).GetField("m_LvText" + s).SetValue(game, new TextAsset(levels));
             typeof(GameManager).GetField("m_LvInfo" + s).SetValue(game, new TextAsset(LevelData("lvInfo" + s)));
-            for (int k = 1; k <= LevelData("lvText" + s).Split(';').Length; k++)
+            for (int k = 1; k <= levels.Split(';').Length; k++)
                 Resources.Add("lv" + s, Prefab("level " + s + "-" + k));
         }
 
